@@ -6,7 +6,6 @@ using FullInspector;
 
 public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSerializer> {
     #region Sub Classes
-    [System.Serializable]
     public partial class UISettings
     {
         #region Fields

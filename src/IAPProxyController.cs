@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using Billing;
 using RENNOVIA.Services.IAP;
 using UnityEngine;
 
 /// <summary>
-/// Store bridge singleton; initialization and purchasing are empty, so only restore and the popup
-/// lifecycle take effect.
+/// Store bridge singleton: hands the catalogue to the store, purchases and restores through it,
+/// and runs the in-app popup's lifecycle.
 /// </summary>
 public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>
 {
@@ -51,9 +52,9 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>
     #region public properties
 
     /// <summary>
-    /// Always false, so product-data requests always report an uninitialized store.
+    /// True once the store has taken the catalogue, which Start hands it.
     /// </summary>
-    public bool IsInitialized { get { return false; } }
+    public bool IsInitialized { get { return BillingStore.IsInitialized; } }
 
     #endregion
 
@@ -61,6 +62,9 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>
 
     public void Initialize(List<IAPProduct> products, string store_name = null)
     {
+        var bundles = new List<string>();
+        foreach (var product in products) { bundles.AddRange(product.GetAllBundles()); }
+        BillingStore.Initialize(bundles);
     }
 
     public void RestoreProducts()
@@ -72,8 +76,24 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>
         }
     }
 
+    /// <summary>
+    /// Buys the product's current bundle; a paid answer is recorded, and either answer is
+    /// reported as mg_iapActionComplete. Ignored while another purchase is in process.
+    /// </summary>
     public void DoPurchase(string productName)
     {
+        if (__purchaseInProcess) { return; }
+        __purchaseInProcess = true;
+
+        var bundle = InAppProducts.instance.GetInAppProductID(productName);
+        bool paid = BillingStore.Purchase(bundle);
+        if (paid) { InAppProducts.instance.SetBundleAsBought(bundle); }
+
+        if (Messenger.eventTable.ContainsKey("mg_iapActionComplete")) {
+            Messenger.Broadcast("mg_iapActionComplete",
+                                IAPAction.Purchase, productName, paid, string.Empty);
+        }
+        ResetState();
     }
 
     #endregion

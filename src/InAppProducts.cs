@@ -169,7 +169,7 @@ public class InAppProducts : BaseScriptableObject<FullSerializerSerializer>
     {
         foreach (var product in _products)
         {
-            if (!product.isFree) { continue; }
+            if (product.isFree) { continue; }
 
             var bundles = product.GetAllBundles();
             foreach (var bundle in bundles)

@@ -99,9 +99,8 @@ namespace RENNOVIA.Services.CrossPromotion
 					break;
 				}
 				_requestedLangsLoaderState[lang] = true;
-				// The flag is cleared in ProcessIcon or OnDownloadFailed; if a bundle or asset
-				// comes back null, LoadItemAsync quits without either, and the sequence for that
-				// language waits forever.
+				// The flag is cleared in ProcessIcon, in OnDownloadFailed, or by LoadItemAsync when
+				// a bundle or its asset comes back null, so the next app is tried.
 				LoadIcon(lang, availableTags[i]);
 			}
 		}
@@ -113,7 +112,11 @@ namespace RENNOVIA.Services.CrossPromotion
 		{
 			// The language is recovered from the bundle name, so a failure clears the flag only
 			// for that language.
-			MageAppUILang lang = StringUtility.GetLangFromBundleName(args.bundleName);
+			ReleaseLang(StringUtility.GetLangFromBundleName(args.bundleName));
+		}
+
+		private void ReleaseLang(MageAppUILang lang)
+		{
 			if (_requestedLangsLoaderState.ContainsKey(lang))
 			{
 				_requestedLangsLoaderState[lang] = false;
@@ -158,6 +161,7 @@ namespace RENNOVIA.Services.CrossPromotion
 		{
 			if (bundle == null)
 			{
+				ReleaseLang(lang);
 				yield break;
 			}
 
@@ -167,12 +171,14 @@ namespace RENNOVIA.Services.CrossPromotion
 
 			if (request.asset == null)
 			{
+				ReleaseLang(lang);
 				yield break;
 			}
 
 			var prefab = Instantiate(request.asset) as GameObject;
 			if (prefab == null)
 			{
+				ReleaseLang(lang);
 				yield break;
 			}
 
