@@ -42,16 +42,6 @@ namespace UnityEngine
             return !IsNull(o);
         }
 
-        public override bool Equals(object other)
-        {
-            return this == (other as Object);
-        }
-
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         /// <summary>
         /// Copies a GameObject with its children (name, place and scale; components are not
         /// copied) into the scene, named as Unity names a clone.
@@ -80,7 +70,7 @@ namespace UnityEngine
             obj.destroyed = true;
             EngineHost.live.Remove(obj);
             var go = obj as GameObject;
-            if (go != null)
+            if (!ReferenceEquals(go, null))
             {
                 foreach (var child in go.transform.children.ToList())
                 {
@@ -95,7 +85,7 @@ namespace UnityEngine
                 EngineHost.scene.Remove(go);
             }
             var behaviour = obj as MonoBehaviour;
-            if (behaviour != null)
+            if (!ReferenceEquals(behaviour, null))
             {
                 behaviour.gameObject.components.Remove(behaviour);
                 if (behaviour.awoken)
@@ -201,12 +191,12 @@ namespace UnityEngine
             get { return _parent; }
             set
             {
-                if (_parent != null)
+                if (!ReferenceEquals(_parent, null))
                 {
                     _parent.children.Remove(this);
                 }
                 _parent = value;
-                if (value != null)
+                if (!ReferenceEquals(value, null))
                 {
                     value.children.Add(this);
                 }
