@@ -455,7 +455,7 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
                     __InitShortBundlesId();
                 }
                 // Для iOS free === freemium!
-                return !_usingLiteFullModel || _activeAppType != MageAppType.freemium ? _shortBundleIds[MageAppType.paid] : _shortBundleIds[MageAppType.freemium];
+                return _usingLiteFullModel || _activeAppType != MageAppType.freemium ? _shortBundleIds[MageAppType.paid] : _shortBundleIds[MageAppType.freemium];
             }
         }
 

@@ -75,7 +75,7 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
                         UnityEngine.Debug.LogError(MgUnityExtension.AddTime("AppSettings:DefaultLang: '") + value + "' is not suppoerted lang!");
                     }                    
                 }
-                else if (value != MageAppUILang.en)
+                else
                 {
                     _defaultLang = value;
                 }

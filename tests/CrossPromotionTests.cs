@@ -45,6 +45,13 @@ public class CrossPromotionTests : EngineTest
         Assert.Empty(RunIcons(sequence, MageAppUILang.ru, 0));
         sequence.ClearLangData(MageAppUILang.en);
         Assert.Single(RunIcons(sequence, MageAppUILang.en, 1));
+
+        sequence.ClearLangData(MageAppUILang.en);
+        CrossLoadingSequence.IconDownloadEventHandler clear = icon => sequence.ClearLangData(MageAppUILang.en);
+        sequence.DownloadedIconEvent += clear;
+        Assert.Single(RunIcons(sequence, MageAppUILang.en, 5));
+        sequence.DownloadedIconEvent -= clear;
+        Assert.Equal(2, RunIcons(sequence, MageAppUILang.en, 5).Count);
     }
 
     [Fact]
@@ -77,8 +84,10 @@ public class CrossPromotionTests : EngineTest
         Assert.Null(GameObject.Find("Banner_puzzle_en"));
 
         loader.Run("levels");
+        loader.Prewarm();
         Assert.Null(loader.RequestBanner());
         EngineHost.Run(1.2f);
+        Assert.Null(GameObject.Find("Banner_racer_en"));
         loader.Run("unlockAll");
         Assert.Single(logs, line => line.StartsWith("Analytics: banner.inapp. {action=buy"));
         Assert.Contains("Analytics: banner.inapp. {action=buy, product=levels}", logs);

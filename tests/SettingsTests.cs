@@ -51,6 +51,12 @@ public class SettingsTests : EngineTest
         info.UpdateAppTag("first");
         info.UpdateAppTag("second");
         Assert.Equal("first", info.appTag);
+
+        Inspect(info, "activeAppType", MageAppType.freemium);
+        Assert.Equal("game", info.fullVersionShortBundleId);
+        Inspect(info, "usingLiteFullModel", false);
+        Assert.Equal("com.example.gamefree", info.fullVersionAppId);
+        Assert.Equal("gamefree", info.fullVersionShortBundleId);
     }
 
     [Fact]

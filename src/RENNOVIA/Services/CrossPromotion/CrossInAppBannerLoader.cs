@@ -22,6 +22,10 @@ namespace RENNOVIA.Services.CrossPromotion
 			/// </summary>
 			public List<AppBundleInfo> appList;
 			public int appCounter;
+			/// <summary>
+			/// True while a download for this language is in flight; its callbacks clear it before
+			/// moving on, so no other call starts a second download meanwhile.
+			/// </summary>
 			public bool inProgress;
 			public PromoBannerOriginal banner;
 			private MageAppUILang _lang;
@@ -264,6 +268,10 @@ namespace RENNOVIA.Services.CrossPromotion
 			{
 				_loadingData.Add(lang, new LangDataSet(lang));
 			}
+			else if (_loadingData[lang].inProgress)
+			{
+				return;
+			}
 
 			// A language is loaded one app at a time: each failure or empty result calls back here
 			// for the next app, until a banner exists or the list is used up.
@@ -287,6 +295,7 @@ namespace RENNOVIA.Services.CrossPromotion
 			{
 				Debug.Log("CP/Inapp banner: Loading(" + appData.appTag + ") at " + Time.time);
 			}
+			_loadingData[lang].inProgress = true;
 
 			_bundleLoader.GetAssetBundleWithCallbacks(
 				appData.GetBannerAssetBundleName(lang),
@@ -317,6 +326,7 @@ namespace RENNOVIA.Services.CrossPromotion
 			{
 				// A null bundle, a missing asset or a failed instantiate each move on to the next
 				// app in place of stopping the chain.
+				_loadingData[lang].inProgress = false;
 				LoadBanner(lang);
 				yield break;
 			}
@@ -324,6 +334,7 @@ namespace RENNOVIA.Services.CrossPromotion
 			// Load the AssetBundle file from Cache after it is downloaded.
 			var request = bundle.LoadAssetAsync<GameObject>(appData.appTag);
 			yield return request;
+			_loadingData[lang].inProgress = false;
 
 			if (request.asset == null)
 			{
@@ -415,6 +426,7 @@ namespace RENNOVIA.Services.CrossPromotion
 			{
 				Destroy(loader);
 			}
+			_loadingData[lang].inProgress = false;
 			LoadBanner(lang);
 		}
 

@@ -100,7 +100,7 @@ namespace RENNOVIA.Services.CrossPromotion
 				}
 				_requestedLangsLoaderState[lang] = true;
 				// The flag is cleared in ProcessIcon, in OnDownloadFailed, or by LoadItemAsync when
-				// a bundle or its asset comes back null, so the next app is tried.
+				// an icon's bundle or asset comes back null, so the next app is tried.
 				LoadIcon(lang, availableTags[i]);
 			}
 		}
@@ -111,13 +111,17 @@ namespace RENNOVIA.Services.CrossPromotion
 		private void OnDownloadFailed(BundleDownloadEventArgs args)
 		{
 			// The language is recovered from the bundle name, so a failure clears the flag only
-			// for that language.
-			ReleaseLang(StringUtility.GetLangFromBundleName(args.bundleName));
+			// for that language, and only an icon's failure does (see AppBundleInfo's names).
+			ReleaseLang(StringUtility.GetLangFromBundleName(args.bundleName), args.bundleName.StartsWith("icon_"));
 		}
 
-		private void ReleaseLang(MageAppUILang lang)
+		/// <summary>
+		/// Frees the language for its next icon; a banner's end leaves the flag, as banners load
+		/// beside the next icon.
+		/// </summary>
+		private void ReleaseLang(MageAppUILang lang, bool isIcon)
 		{
-			if (_requestedLangsLoaderState.ContainsKey(lang))
+			if (isIcon && _requestedLangsLoaderState.ContainsKey(lang))
 			{
 				_requestedLangsLoaderState[lang] = false;
 			}
@@ -159,9 +163,10 @@ namespace RENNOVIA.Services.CrossPromotion
 		/// </summary>
 		private IEnumerator LoadItemAsync(MageAppUILang lang, AppBundleInfo appData, AssetBundle bundle, Action<MageAppUILang, AppBundleInfo, GameObject, PromoIconOriginal> callback, PromoIconOriginal iconCtrlComp = null)
 		{
+			// An icon's load carries no icon; a banner's carries the icon it belongs to.
 			if (bundle == null)
 			{
-				ReleaseLang(lang);
+				ReleaseLang(lang, iconCtrlComp == null);
 				yield break;
 			}
 
@@ -171,14 +176,14 @@ namespace RENNOVIA.Services.CrossPromotion
 
 			if (request.asset == null)
 			{
-				ReleaseLang(lang);
+				ReleaseLang(lang, iconCtrlComp == null);
 				yield break;
 			}
 
 			var prefab = Instantiate(request.asset) as GameObject;
 			if (prefab == null)
 			{
-				ReleaseLang(lang);
+				ReleaseLang(lang, iconCtrlComp == null);
 				yield break;
 			}
 
@@ -208,14 +213,11 @@ namespace RENNOVIA.Services.CrossPromotion
 			// after, so the next icon can start while this banner is still loading.
 			LoadBanner(lang, appData, iconCtrl);
 
-			_requestedLangsLoaderState[lang] = false;
+			ReleaseLang(lang, true);
 		}
 
 		void ProcessBanner(MageAppUILang lang, AppBundleInfo appData, GameObject prefab, PromoIconOriginal iconCtrlComp)
 		{
-			// A banner finishing also clears the flag, which can free the sequence while a later
-			// icon is still loading.
-			_requestedLangsLoaderState[lang] = false;
 			var bannerName = StringUtility.GetBannerObjName(appData.appTag, lang);
 			prefab.name = bannerName;
 			var bannerObj = new GameObject(bannerName);
