@@ -419,9 +419,8 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
 
         public string GetFullVersionUri()
         {
-            string appId = string.Empty;
             // Always the paid identifier, unlike fullVersionAppId, which can resolve to freemium.
-            appId = GetBundleIdentifier(MageAppType.paid);
+            string appId = GetBundleIdentifier(MageAppType.paid);
             return MgCommonUtils.GetAppStoreUri(appId);
         }
 
@@ -580,8 +579,7 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
                     // Prefills a false value for every edition so reads never miss.
                     _splitBinary = new Dictionary<MageAppType, bool>().DefValueForEnumKey(default(bool), false);
                 }
-                bool val = _splitBinary.SafeGet(_activeAppType, default(bool));
-                return val;
+                return _splitBinary.SafeGet(_activeAppType, default(bool));
             }
             private set
             {

@@ -56,9 +56,8 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
             get
             {
                 // Disabled on TV devices and on API levels below 16.
-                bool isEnabled = !SysUtilsProxy.isTV &&
-                                 SysUtilsProxy.apiLevel >= 16;
-                return isEnabled;
+                return !SysUtilsProxy.isTV &&
+                       SysUtilsProxy.apiLevel >= 16;
             }
         }
     }

@@ -33,7 +33,7 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
                 _isMultiLang = value;
                 // Turning multi-language on resets the default to English and clears the cached
                 // string.
-                if (_isMultiLang == true)
+                if (_isMultiLang)
                 {
                     _defaultLang = MageAppUILang.en;
                     _defaultLangStr = string.Empty;
