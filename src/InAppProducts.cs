@@ -112,12 +112,12 @@ public class InAppProducts : BaseScriptableObject<FullSerializerSerializer>
 
             foreach (var tire in product.tires)
             {
-                var product2 = ReadBaseProductFromCache(tire.bundle);
-                if (product2 != null)
+                var cachedProduct = ReadBaseProductFromCache(tire.bundle);
+                if (cachedProduct != null)
                 {
                     // The cached state overwrites the bought flag, so the device cache is the
                     // authority after startup.
-                    product2.CopyDataTo(tire, updatedBought: true, setIsBoughtIfDataBought: false);
+                    cachedProduct.CopyDataTo(tire, updatedBought: true, setIsBoughtIfDataBought: false);
                 }
             }
         }
@@ -300,14 +300,12 @@ public class InAppProducts : BaseScriptableObject<FullSerializerSerializer>
     /// <returns></returns>
     public bool UpdateProductData(IAPBaseProduct baseProduct)
     {
-        var flag = true;
-
         if (baseProduct == null || string.IsNullOrEmpty(baseProduct.bundle)) { return false; }
         foreach (var product in _products)
         {
             if (product.CopyDataFrom(baseProduct))
             {
-                isAllUnlocked |= (product.CanUnlockAll && product.isBought == flag);
+                isAllUnlocked |= product.CanUnlockAll && product.isBought;
                 WriteBaseProductToCache(baseProduct);
                 return true;
             }

@@ -102,9 +102,9 @@ namespace RENNOVIA.Services.IAP
             get
             {
                 bool ret = false;
-                foreach (var iaptr in tires)
+                foreach (var tire in tires)
                 {
-                    ret |= iaptr.isBoughtOrActive;
+                    ret |= tire.isBoughtOrActive;
                 }
                 return ret;
             }
@@ -190,11 +190,10 @@ namespace RENNOVIA.Services.IAP
 
         public IAPBaseProduct GetBaseProduct(string bundle)
         {
-            var val = tires.Find(obj =>
+            return tires.Find(obj =>
             {
                 return 0 == string.CompareOrdinal(obj.bundle, bundle);
             });
-            return val;
         }
 
         /// <summary>
