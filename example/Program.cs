@@ -106,8 +106,8 @@ public static class Program
         }
     }
 
-    private static void Print(string job, string text)
+    private static void Print(string topic, string text)
     {
-        Console.WriteLine("[" + job + "] " + text);
+        Console.WriteLine("[" + topic + "] " + text);
     }
 }

@@ -318,7 +318,7 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>
         var st = GlobalSingletonBehaviour<AppState>.instance;
         st.uiViewMode &= ~_iapUIViewMode;
         // Returns true only when no popup mode was set, meaning there was nothing to release.
-        bool flag = (_iapUIViewMode != MageAppUIViewMode.None) ? false : true;
+        bool flag = _iapUIViewMode == MageAppUIViewMode.None;
         _iapUIViewMode = MageAppUIViewMode.None;
             if (_iapUIViewInstance != null)
             {
